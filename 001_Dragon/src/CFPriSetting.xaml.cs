@@ -45,7 +45,7 @@ namespace Dragon
 
         /// <summary>
         /// Writes the count into _nCount; InitCFPriSetting turns any nonzero value that matches no
-        /// RBQuantity member into RBQUANTITY4 and ignores zero.
+        /// RBQuantity member into FOUR and ignores zero.
         /// </summary>
         [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetNetAdapterCount", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetNetAdapterCount(ref int _nCount);
@@ -122,7 +122,7 @@ namespace Dragon
                 _nAdapterCount = value;
                 for (int i = 0; i < AdapterIsLink.Length; i++)
                 {
-                    AdapterIsLink[i] = RtRadioButton.RBSelection.UNDEFINE;
+                    AdapterIsLink[i] = RtRadioButton.RBSelection.UNDEFINDE;
                 }
                 // Every position starts as UNDEFINED, so any entry the native mapping leaves
                 // untouched is skipped by the loop below.
@@ -220,16 +220,16 @@ namespace Dragon
                 {
                     switch ((RtRadioButton.RBSelection)nAdpIndex)
                     {
-                        case RtRadioButton.RBSelection.RBSELECTION1:
+                        case RtRadioButton.RBSelection.FIRST:
                             imgNic1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
                             break;
-                        case RtRadioButton.RBSelection.RBSELECTION2:
+                        case RtRadioButton.RBSelection.SECOND:
                             imgNic2.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
                             break;
-                        case RtRadioButton.RBSelection.RBSELECTION3:
+                        case RtRadioButton.RBSelection.THIRD:
                             imgNic3.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
                             break;
-                        case RtRadioButton.RBSelection.RBSELECTION4:
+                        case RtRadioButton.RBSelection.FOURTH:
                             imgNic4.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
                             break;
                         default:
@@ -246,8 +246,8 @@ namespace Dragon
         {
             // Default spread of the linked adapters over the six rows, with RBPriority6 highest.
             // The case labels compare _nLinkCount with the integer values of the RBQuantity
-            // members. RBQUANTITY2 splits the rows three and three between the first two linked
-            // adapters, and RBQUANTITY3 gives each adapter two rows. RBQUANTITY4 gives the first
+            // members. TWO splits the rows three and three between the first two linked
+            // adapters, and THREE gives each adapter two rows. FOUR gives the first
             // two adapters one row each and the last two adapters two rows each, and any other
             // count uses the first layout. The constructor then calls GetPriorityAdapterBinding,
             // which overwrites these defaults.
@@ -257,7 +257,7 @@ namespace Dragon
             RtRadioButton.RBSelection LINKADAPTER4 = AdapterIsLink[3];
             switch (_nLinkCount)
             {
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY2:
+                case (int)RtRadioButton.RBQuantity.TWO:
                     RBPriority6.rtRBSelection = LINKADAPTER1;
                     RBPriority5.rtRBSelection = LINKADAPTER1;
                     RBPriority4.rtRBSelection = LINKADAPTER1;
@@ -265,7 +265,7 @@ namespace Dragon
                     RBPriority2.rtRBSelection = LINKADAPTER2;
                     RBPriority1.rtRBSelection = LINKADAPTER2;
                     break;
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY3:
+                case (int)RtRadioButton.RBQuantity.THREE:
                     RBPriority6.rtRBSelection = LINKADAPTER1;
                     RBPriority5.rtRBSelection = LINKADAPTER1;
                     RBPriority4.rtRBSelection = LINKADAPTER2;
@@ -273,7 +273,7 @@ namespace Dragon
                     RBPriority2.rtRBSelection = LINKADAPTER3;
                     RBPriority1.rtRBSelection = LINKADAPTER3;
                     break;
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY4:
+                case (int)RtRadioButton.RBQuantity.FOUR:
                     RBPriority6.rtRBSelection = LINKADAPTER1;
                     RBPriority5.rtRBSelection = LINKADAPTER2;
                     RBPriority4.rtRBSelection = LINKADAPTER3;
@@ -303,47 +303,47 @@ namespace Dragon
             API_GetNetAdapterCount(ref _nCount);
             switch (_nCount)
             {
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY1:
-                    AdapterCount = RtRadioButton.RBQuantity.RBQUANTITY1;
+                case (int)RtRadioButton.RBQuantity.ONE:
+                    AdapterCount = RtRadioButton.RBQuantity.ONE;
                     break;
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY2:
-                    AdapterCount = RtRadioButton.RBQuantity.RBQUANTITY2;
+                case (int)RtRadioButton.RBQuantity.TWO:
+                    AdapterCount = RtRadioButton.RBQuantity.TWO;
                     break;
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY3:
-                    AdapterCount = RtRadioButton.RBQuantity.RBQUANTITY3;
+                case (int)RtRadioButton.RBQuantity.THREE:
+                    AdapterCount = RtRadioButton.RBQuantity.THREE;
                     break;
-                case (int)RtRadioButton.RBQuantity.RBQUANTITY4:
-                    AdapterCount = RtRadioButton.RBQuantity.RBQUANTITY4;
+                case (int)RtRadioButton.RBQuantity.FOUR:
+                    AdapterCount = RtRadioButton.RBQuantity.FOUR;
                     break;
                 case 0:
                     break;
                 default:
-                    AdapterCount = RtRadioButton.RBQuantity.RBQUANTITY4;
+                    AdapterCount = RtRadioButton.RBQuantity.FOUR;
                     break;
             }
             // Shows one icon per adapter; the default case, reached when the count was zero, shows
             // only the first icon.
             switch (_nAdapterCount)
             {
-                case RtRadioButton.RBQuantity.RBQUANTITY1:
+                case RtRadioButton.RBQuantity.ONE:
                     imgNic1.Visibility = System.Windows.Visibility.Visible;
                     imgNic2.Visibility = System.Windows.Visibility.Hidden;
                     imgNic3.Visibility = System.Windows.Visibility.Hidden;
                     imgNic4.Visibility = System.Windows.Visibility.Hidden;
                     break;
-                case RtRadioButton.RBQuantity.RBQUANTITY2:
+                case RtRadioButton.RBQuantity.TWO:
                     imgNic1.Visibility = System.Windows.Visibility.Visible;
                     imgNic2.Visibility = System.Windows.Visibility.Visible;
                     imgNic3.Visibility = System.Windows.Visibility.Hidden;
                     imgNic4.Visibility = System.Windows.Visibility.Hidden;
                     break;
-                case RtRadioButton.RBQuantity.RBQUANTITY3:
+                case RtRadioButton.RBQuantity.THREE:
                     imgNic1.Visibility = System.Windows.Visibility.Visible;
                     imgNic2.Visibility = System.Windows.Visibility.Visible;
                     imgNic3.Visibility = System.Windows.Visibility.Visible;
                     imgNic4.Visibility = System.Windows.Visibility.Hidden;
                     break;
-                case RtRadioButton.RBQuantity.RBQUANTITY4:
+                case RtRadioButton.RBQuantity.FOUR:
                     imgNic1.Visibility = System.Windows.Visibility.Visible;
                     imgNic2.Visibility = System.Windows.Visibility.Visible;
                     imgNic3.Visibility = System.Windows.Visibility.Visible;
@@ -379,7 +379,7 @@ namespace Dragon
         /// <summary>
         /// The row-to-priority pairing here must mirror SetCRPriorityBindAdapter, or a saved
         /// binding would come back in a different row. An adapter that no button position maps to
-        /// yields RBSELECTIONUNDEFINE for that row.
+        /// yields UNDEFINDE for that row.
         /// </summary>
         private void GetPriorityAdapterBinding()
         {
@@ -396,11 +396,11 @@ namespace Dragon
         /// adapter count and the array size. If two positions hold the same index, the later one
         /// wins. Example: with bindings {3, 5, UNDEFINED, UNDEFINED} and a count that covers the
         /// first two positions, adapter 5 gives the selection for position 1 and adapter 7 gives
-        /// RBSELECTIONUNDEFINE.
+        /// UNDEFINDE.
         /// </summary>
         private RtRadioButton.RBSelection ReverseAdapter2RButton(int nAdapter)
         {
-            RtRadioButton.RBSelection nRet = RtRadioButton.RBSelection.RBSELECTIONUNDEFINE;
+            RtRadioButton.RBSelection nRet = RtRadioButton.RBSelection.UNDEFINDE;
 
             for (int i = 0; i < (int)_nAdapterCount && i < MAXADAPTER; i++)
             {

@@ -11,7 +11,6 @@ using System.ComponentModel.Design;
 using System.Windows.Media.Animation;
 
 
-using Microsoft.Expression.Drawing.Core;
 using System.Collections.Generic;
 
 
@@ -307,14 +306,5 @@ namespace RtUICtrlLib
 
             this.myCanvas.Children.Clear();
         }
-    }
-
-    /// <summary>
-    /// Segments of one series in arrival order, oldest at index 0.
-    /// </summary>
-    internal class ChartLine : List<System.Windows.Shapes.Line>
-    {
-        public Brush LineColor { get; set; }
-        public double Thickness { get; set; }
     }
 }
