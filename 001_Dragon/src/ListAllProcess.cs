@@ -243,7 +243,7 @@ namespace Dragon
             // File.CreateText overwrites any existing file, so the file ends up holding exactly
             // the current list. On failure the error goes to the console, false is returned, and
             // lines already written stay in the file.
-            string _path = "UsrSel.DAT";
+            string _path = "UsrSel.dat";
             try
             {
                 // Create a file to write to.

@@ -20,9 +20,7 @@ using System.Text;
 using System.Windows.Threading;
 using System.Windows.Forms;
 
-using ReadyCloud_UI;
 using Dragon;
-using PriroLia;
 
 namespace Dragon
 {

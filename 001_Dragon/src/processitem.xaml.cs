@@ -70,7 +70,7 @@ namespace Dragon
         bool isUserChanged = false;
 
         //游戏或用户定义分组是否被用户操作过，添加进游戏分组或添加出游戏分组
-        UsrGameGroupStatus usrGameGroupChanged = UsrGameGroupStatus.NONE;
+        UsrGameGroupStatus usrGameGroupChanged = UsrGameGroupStatus.NOCHANGE;
 
         /// <summary>
         /// Maximums and caps are stored in bytes. The bars work in KB, so values are divided or

@@ -203,9 +203,9 @@ namespace Dragon
             _imageCheckBox.RecBackground = Brushes.Black;
             _imageCheckBox.RecOpacity = 0.3;
             _imageCheckBox.ImageUnCheckUnFocusSource = new BitmapImage(new Uri(@"image/SP_UsrDefined_add_selected.png", UriKind.Relative));
-            _imageCheckBox.ImageCheckUnFocusSource = new BitmapImage(new Uri(@"pack://application:,,,/PriroLia;component/image/SP_UsrDefined_add_selected.png"));
+            _imageCheckBox.ImageCheckUnFocusSource = new BitmapImage(new Uri(@"pack://application:,,,/image/SP_UsrDefined_add_selected.png"));
             _imageCheckBox.ImageUnCheckFocusSource = new BitmapImage(new Uri(@"image/SP_UsrDefined_add_selected.png", UriKind.Relative));
-            _imageCheckBox.ImageCheckFocusSource = new BitmapImage(new Uri(@"pack://application:,,,/PriroLia;component/image/SP_UsrDefined_add_selected.png"));
+            _imageCheckBox.ImageCheckFocusSource = new BitmapImage(new Uri(@"pack://application:,,,/image/SP_UsrDefined_add_selected.png"));
             // The lambda captures the box and reads its path and IsChecked when the click happens.
             // Both lists are keyed by the file name, and the path is passed to listAllProcess as
             // well.
