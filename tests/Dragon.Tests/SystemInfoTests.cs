@@ -37,5 +37,14 @@ namespace Dragon.Tests
             Assert.Equal(ModeType.USR_SEL_AUTO, systemInfo.UsrSelModeType);
             Assert.False(systemInfo.IsEnableCrossFire);
         }
+
+        [Fact]
+        public void NativeAdapterIndexMapsBackToTheUIIndex()
+        {
+            SystemInfo systemInfo = new SystemInfo();
+
+            Assert.Equal(0, systemInfo.ReverseDLLAdapter2UI(0));
+            Assert.Equal(0xFF, systemInfo.ReverseDLLAdapter2UI(999));
+        }
     }
 }
