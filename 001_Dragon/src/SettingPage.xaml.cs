@@ -1,7 +1,7 @@
 /*
- * The Setting tab: a row of three tab buttons above a page-transition control. It shows the
- * user-defined program list, the installed programs that can be added to that list, and the
- * CrossFire adapter priorities. Each page is built new on each visit, so it shows fresh data.
+ * The Setting tab: a row of four tab buttons above a page-transition control. It shows the
+ * user-defined program list, the installed programs that can be added to that list, the
+ * CrossFire adapter priorities, and the user-defined programs alone. Each page is built new on each visit, so it shows fresh data.
  */
 using System;
 using System.Windows;
@@ -18,7 +18,8 @@ namespace Dragon
         {
             USRDEFINE = 1,
             ADDAPP = 2,
-            CROSSFIRE = 3
+            CROSSFIRE = 3,
+            USRDEFLIST = 4
         };
 
         public SettingPage(SystemInfo _systemInfo, ListNetworkProcess _listNetworkProcess)
@@ -37,6 +38,7 @@ namespace Dragon
             bnUsrDefine.IsSelected = _uiTab == UITAB.USRDEFINE;
             bnAddApp.IsSelected = _uiTab == UITAB.ADDAPP;
             bnCrossFire.IsSelected = _uiTab == UITAB.CROSSFIRE;
+            bnUsrDefList.IsSelected = _uiTab == UITAB.USRDEFLIST;
         }
 
         private void bnUsrDefine_Click(object sender, RoutedEventArgs e)
@@ -63,6 +65,15 @@ namespace Dragon
             {
                 UserSelectTAB(UITAB.CROSSFIRE);
                 pageTransitionCtrl.ShowPage(new CFPriSetting(systemInfo));
+            }
+        }
+
+        private void bnUsrDefList_Click(object sender, RoutedEventArgs e)
+        {
+            if (false == bnUsrDefList.IsSelected)
+            {
+                UserSelectTAB(UITAB.USRDEFLIST);
+                pageTransitionCtrl.ShowPage(new UsrDefSubPage(systemInfo.GetListAllProcess().GetUsrDefList()));
             }
         }
     }
