@@ -1,7 +1,8 @@
 /*
  * The Setting tab: a row of four tab buttons above a page-transition control. It shows the
  * user-defined program list, the installed programs that can be added to that list, the
- * CrossFire adapter priorities, and the user-defined programs alone. Each page is built new on each visit, so it shows fresh data.
+ * CrossFire adapter priorities, and the user-defined programs alone. Each page is built new on
+ * each visit, so it shows fresh data.
  */
 using System;
 using System.Windows;
