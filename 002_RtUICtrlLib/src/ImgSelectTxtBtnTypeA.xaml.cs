@@ -105,8 +105,8 @@ namespace RtUICtrlLib
         }
 
         /// <summary>
-        /// Starts at 1 because the hover and leave handlers write this into FontSize, which rejects
-        /// zero.
+        /// The constructor sets both sizes to the text's own font size, because the hover and leave
+        /// handlers write them into FontSize even when they were never set.
         /// </summary>
         private int _TextFontSize = 1;
         public int TextFontSize
@@ -192,6 +192,7 @@ namespace RtUICtrlLib
         public ImgSelectTxtBtnTypeA()
         {
             InitializeComponent();
+            _TextFontSize = _TextFocusFontSize = (int)buttonText.FontSize;
         }
         
 
@@ -266,6 +267,7 @@ namespace RtUICtrlLib
                     this.Cursor = Cursors.Hand;
                     buttonImage.Source = _ImageUnFocusSource;
                     buttonText.Foreground = _TextUnFocusColor;
+                    buttonText.FontSize = _TextFontSize;
                     BtnSelectImage.Visibility = Visibility.Hidden;
                     imgSelectTxtBtn.Background = _ImageUnFocusBkgrdColor;
                 }

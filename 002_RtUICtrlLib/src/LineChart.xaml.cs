@@ -12,6 +12,7 @@ using System.Windows.Media.Animation;
 
 
 using System.Collections.Generic;
+using System.Linq;
 
 
 namespace RtUICtrlLib
@@ -220,8 +221,10 @@ namespace RtUICtrlLib
         private void ShiftLineLeft(String _name)
         {
             // The grid rectangle moves left 10 pixels per shift, the width of one GridTile cell,
-            // so the grid background scrolls.
-            this.perLayer.Margin = new Thickness(this.perLayer.Margin.Left - 10, this.perLayer.Margin.Top, this.perLayer.Margin.Right, this.perLayer.Margin.Bottom);
+            // so the grid background scrolls. Only the first series moves it, so it scrolls once
+            // per tick however many series there are.
+            if (_name == _lines.Keys.First())
+                this.perLayer.Margin = new Thickness(this.perLayer.Margin.Left - 10, this.perLayer.Margin.Top, this.perLayer.Margin.Right, this.perLayer.Margin.Bottom);
 
             ChartLine CurLine = _lines[_name];
             // An empty series returns without moving any segment.
@@ -259,8 +262,8 @@ namespace RtUICtrlLib
             if (heightClient == 0 || _maxValue - _minValue == 0)
                 return false;
             // For example, ActualHeight 204 with 2-pixel borders gives 200; with min 0 and max 100
-            // that is 2 pixels per unit. A value of 50 then gives Y = 204 - 100 - 2 = 102, because
-            // canvas Y grows downward.
+            // that is 2 pixels per unit. A value of 50 then gives Y = 204 - (50 - 0) * 2 - 2 = 102,
+            // because canvas Y grows downward and values are measured up from the minimum.
             double ValueHeightPixelRate = heightClient / (_maxValue - _minValue);
 
 
@@ -282,7 +285,7 @@ namespace RtUICtrlLib
                 NewLine.X1 = LastNewLine.X2 - 1;
                 NewLine.Y1 = LastNewLine.Y2;
                 NewLine.X2 = LastNewLine.X2 + xoffset;
-                NewLine.Y2 = myCanvas.ActualHeight - _value * ValueHeightPixelRate - CenterBorder.BorderThickness.Bottom;
+                NewLine.Y2 = myCanvas.ActualHeight - (_value - _minValue) * ValueHeightPixelRate - CenterBorder.BorderThickness.Bottom;
                 _lines[_name].Add(NewLine);
 
                 // Once the previous end passes 300 pixels, each new point shifts the whole series

@@ -201,9 +201,9 @@ namespace RtUICtrlLib
 
                 if (value >= MaxValue)
                 {
-                    // At or above MaxValue the handle sits at the far end of its travel, and the
-                    // cap is clamped to MaxValue.
-                    x = (MaxValue - MinValue) * step;
+                    // At or above MaxValue the handle sits at the far end of its travel, past the
+                    // same one-pixel inset, and the cap is clamped to MaxValue.
+                    x = (MaxValue - MinValue) * step + 1;
                     restrictValue = MaxValue;
                 }
                 else if (value < MinValue)
