@@ -29,9 +29,10 @@ namespace Dragon
         /// <summary>
         /// Maps a radio-button position to the native adapter index it stands for, with UNDEFINED
         /// marking a position with no adapter. It is read whenever selections are translated to or
-        /// from native adapter indexes.
+        /// from native adapter indexes. The slot past the last position stands for UNDEFINDE and
+        /// always holds UNDEFINED, so a row with no selection maps to no adapter.
         /// </summary>
-        private int[] RButtonAdapterBinding = new int[MAXADAPTER];
+        private int[] RButtonAdapterBinding = new int[MAXADAPTER + 1];
         RtRadioButton.RBQuantity _nAdapterCount = RtRadioButton.RBQuantity.UNDEFINE;//adapter count//
         const int MAXADAPTER = 4;
         private const int UNDEFINED = 0xFF;//未定义//
@@ -126,7 +127,7 @@ namespace Dragon
                 }
                 // Every position starts as UNDEFINED, so any entry the native mapping leaves
                 // untouched is skipped by the loop below.
-                for (int i = 0; i < MAXADAPTER; i++)
+                for (int i = 0; i < RButtonAdapterBinding.Length; i++)
                 {
                     RButtonAdapterBinding[i] = UNDEFINED;
                 }
@@ -206,9 +207,9 @@ namespace Dragon
         }
 
         /// <summary>
-        /// The adapter index itself, not a button position, is cast to a selection to choose which
-        /// icon changes. Indexes that match none of the four selections change nothing, and
-        /// ethernet adapters or failed queries keep whatever image they already have.
+        /// The adapter index is turned back into its button position to choose which icon changes.
+        /// An index that no position maps to changes nothing, and ethernet adapters or failed
+        /// queries keep whatever image they already have.
         /// </summary>
         private void ChangeWifiImage(int nAdpIndex)
         {
@@ -218,7 +219,7 @@ namespace Dragon
             {
                 if (nType == 1)//wifi//
                 {
-                    switch ((RtRadioButton.RBSelection)nAdpIndex)
+                    switch (ReverseAdapter2RButton(nAdpIndex))
                     {
                         case RtRadioButton.RBSelection.FIRST:
                             imgNic1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
@@ -466,8 +467,8 @@ namespace Dragon
         private void SetCRPriorityBindAdapter()
         {
             // Translates each row's button position back to a native adapter index and sends it
-            // with that row's priority. A row whose position maps to UNDEFINED is skipped, leaving
-            // the native binding for that priority unchanged.
+            // with that row's priority. A row whose position maps to UNDEFINED, as UNDEFINDE does,
+            // is skipped, leaving the native binding for that priority unchanged.
             int nTemp = UNDEFINED;
 
             nTemp = RButtonAdapterBinding[(int)RBPriority6.rtRBSelection];

@@ -53,7 +53,11 @@ namespace Dragon
         {
             System.Text.StringBuilder strInfo = new System.Text.StringBuilder(1024);
             int nNum = 0;
-            API_CalTop5Down(strInfo, true);
+            // Slots that no record fills show an empty name. A failed call leaves them all empty.
+            for (int k = 0; k < maxProcess.Length; k++)
+                maxProcess[k].strProcessName = String.Empty;
+            if (!API_CalTop5Down(strInfo, true))
+                return;
 
             // Records are split on ';' and fields on ','. Field 0 is a path reduced to the part
             // after the last backslash, field 1 is the size, and only the size field advances

@@ -28,11 +28,15 @@ namespace Dragon
             {
                 _adapterName = value;
                 txtAdpName.Text = _adapterName;
-                // Names over 40 characters drop to font size 10. The size is never restored, so a
-                // later shorter name keeps the small font. The value must not be null.
+                // Names over 40 characters drop to font size 10; a shorter name gets the inherited
+                // size back. The value must not be null.
                 if (_adapterName.Length > 40)
                 {
                     txtAdpName.FontSize = 10;
+                }
+                else
+                {
+                    txtAdpName.ClearValue(TextBlock.FontSizeProperty);
                 }
             }
         }

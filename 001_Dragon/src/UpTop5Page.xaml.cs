@@ -31,7 +31,7 @@ namespace Dragon
 
         /// <summary>
         /// Seven slots, but DrawPieUI reads only indices 0 to 5. Slots the parser never reaches
-        /// keep a null name and a zero size.
+        /// keep an empty name and a zero size.
         /// </summary>
         UpTop5Process[] maxProcess = new UpTop5Process[7];
         /// <summary>
@@ -43,9 +43,17 @@ namespace Dragon
             StringBuilder outData = new StringBuilder(1024);
 
             int i = 0;
-            // false asks for upload figures. bRes is not read, so the buffer is parsed whatever
-            // the call returns.
+            for (int k = 0; k < maxProcess.Length; k++)
+            {
+                maxProcess[k].strProcessName = string.Empty;
+            }
+            // false asks for upload figures. A failed call leaves the buffer unparsed and every
+            // slot empty.
             bool bRes = API_CalTop5Down(outData, false);
+            if (!bRes)
+            {
+                return;
+            }
             char[] Row = { ';' };
             // Rows are split on ';' and fields on ','. For "C:\x\a.exe,500,900" the name is a.exe
             // and the size is 500; fields after the second are ignored.

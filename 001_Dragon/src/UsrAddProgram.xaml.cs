@@ -89,11 +89,14 @@ namespace Dragon
         /// <returns>ImageSource</returns>
         public static System.Windows.Media.ImageSource GetIcon(string fileName)
         {
-            // This takes the file's own icon or the icon of its associated program. It throws if
-            // the file does not exist.
-            Icon fileIcon = Icon.ExtractAssociatedIcon(fileName);
-            // Converts the GDI icon handle to a WPF ImageSource at the icon's own size.
-            return Imaging.CreateBitmapSourceFromHIcon(fileIcon.Handle, new Int32Rect(0, 0, fileIcon.Width, fileIcon.Height), BitmapSizeOptions.FromEmptyOptions()); //转换为WPF可显示的ImageSource
+            // This takes the file's own icon or the icon of its associated program. A file that
+            // no longer exists, such as one saved in UsrClick.dat and later deleted, gives null.
+            if (!System.IO.File.Exists(fileName))
+                return null;
+            // Converts the GDI icon handle to a WPF ImageSource at the icon's own size, then
+            // releases the icon.
+            using (Icon fileIcon = Icon.ExtractAssociatedIcon(fileName))
+                return Imaging.CreateBitmapSourceFromHIcon(fileIcon.Handle, new Int32Rect(0, 0, fileIcon.Width, fileIcon.Height), BitmapSizeOptions.FromEmptyOptions()); //转换为WPF可显示的ImageSource
         }
 
         #region INotifyPropertyChanged成员

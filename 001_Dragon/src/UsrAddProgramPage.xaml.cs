@@ -126,10 +126,11 @@ namespace Dragon
            
             List<UsrClickData> usrClickDataList = new List<UsrClickData>();
             ParsingUsrClickFile(usrClickDataList);
-            // Recomputed with the user-added entries, replacing the widths set above. Each full 28
-            // items (4 columns of 7) adds one 820-px page. For example, 50 installed plus 10
-            // user-added is 60 / 28 = 2, so the width is 820 + 2 * 820 = 2460 and AllPage is 3.
-            PageCnt = (installedPrograms.Count + usrClickDataList.Count) / 28;
+            // Recomputed with the user-added entries, replacing the widths set above. Every 28
+            // items (4 columns of 7) past the first 28 add one 820-px page. For example, 50
+            // installed plus 10 user-added is (60 - 1) / 28 = 2, so the width is 820 + 2 * 820 =
+            // 2460 and AllPage is 3, while exactly 28 items stay on one page.
+            PageCnt = (installedPrograms.Count + usrClickDataList.Count - 1) / 28;
             this.stkpnlAddProgram.Width = 820 + PageCnt * 820;
             this.grListProgram.Width = 830 + PageCnt * 820;
             // Next is shown only when there is more than one page. Prev stays hidden until the
@@ -185,12 +186,16 @@ namespace Dragon
                 {
                     string processLocation;
                     // UsrClickData is a struct, so each Add stores a copy and reusing one variable
-                    // is harmless. Only the first two comma-separated fields are read. A line
-                    // without a comma keeps the _FileLocation from the previous line.
+                    // is harmless. A line is the file name, a comma and the location, which ends
+                    // with that name; it is split at the comma after that name, so commas in the
+                    // name or folder stay. Of any other line only the first two comma-separated
+                    // fields are read. A line without a comma keeps the _FileLocation from the
+                    // previous line.
                     UsrClickData usrClickData = new UsrClickData();
                     while ((processLocation = sr.ReadLine()) != null)
                     {
-                        string[] parsingData = processLocation.Split(',');
+                        string name = Path.GetFileName(processLocation);
+                        string[] parsingData = processLocation.StartsWith(name + ",") ? new string[] { name, processLocation.Substring(name.Length + 1) } : processLocation.Split(',');
                         int cnt = 0;
                         foreach (string Data in parsingData)
                         {
@@ -341,7 +346,7 @@ namespace Dragon
                         // The 9 characters starting 13 from the end match "Uninstall" in a name
                         // ending like "Uninstall.exe" (9 + 4 = 13). Uninstaller icons are rejected
                         // this way.
-                        if(string.Compare(str.ToString().Substring(str.ToString().Length-13, 9), "Uninstall", true) == 0)
+                        if(str.Length >= 13 && string.Compare(str.ToString().Substring(str.ToString().Length-13, 9), "Uninstall", true) == 0)
                         {
                             return string.Empty;
                         }
@@ -352,8 +357,8 @@ namespace Dragon
                 {
                     // The last 11 characters are compared with "msiexec.exe" because entries
                     // pointing at the installer service are not the program itself.
-                    if (string.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0 ||
-                        string.Compare(DisplayIcon.Substring(DisplayIcon.Length - 11, 11), "msiexec.exe", true) == 0)
+                    if ((DisplayIcon.Length >= 13 && string.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0) ||
+                        (DisplayIcon.Length >= 11 && string.Compare(DisplayIcon.Substring(DisplayIcon.Length - 11, 11), "msiexec.exe", true) == 0))
                     {
                         return string.Empty;
                     }
@@ -402,9 +407,13 @@ namespace Dragon
             }
             return string.Empty;
         }
+        /// <summary>
+        /// Encodes the image as PNG and releases it.
+        /// </summary>
         private static byte[] ImageToByte(System.Drawing.Image img)
         {
             byte[] byteArray = new byte[0];
+            using (img)
             using (MemoryStream stream = new MemoryStream())
             {
                 img.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
@@ -435,27 +444,29 @@ namespace Dragon
                     if (File.Exists(splitArr[0]))
                     {
                         StringBuilder str = new StringBuilder(splitArr[0]);
-                        if (string.Compare(str.ToString().Substring(str.ToString().Length - 13, 9), "Uninstall", true) == 0)
+                        if (str.Length >= 13 && string.Compare(str.ToString().Substring(str.ToString().Length - 13, 9), "Uninstall", true) == 0)
                         {
                             return null;
                         }                      
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(str.ToString()).ToBitmap());
+                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(str.ToString()))
+                            return ImageToByte(ICP.ToBitmap());
                     }
                 }
                 if (File.Exists(DisplayIcon))
                 {
-                    if (string.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0)
+                    if (DisplayIcon.Length >= 13 && string.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0)
                     {
                         return null;
                     }
                     if (Path.GetExtension(DisplayIcon) == ".exe")
                     {
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(DisplayIcon).ToBitmap());
+                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(DisplayIcon))
+                            return ImageToByte(ICP.ToBitmap());
                     }
                     else if (Path.GetExtension(DisplayIcon) == ".ico")
                     {
-                        System.Drawing.Icon ICP = new System.Drawing.Icon(DisplayIcon);
-                        return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon ICP = new System.Drawing.Icon(DisplayIcon))
+                            return ImageToByte(ICP.ToBitmap());
                     }
                 }
                 // Also tries DisplayIcon as a path relative to InstallLocation.
@@ -466,12 +477,13 @@ namespace Dragon
                 {
                     if (Path.GetExtension(InstallLocation + DisplayIcon) == ".exe")
                     {
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayIcon).ToBitmap());
+                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayIcon))
+                            return ImageToByte(ICP.ToBitmap());
                     }
                     else if (Path.GetExtension(InstallLocation + DisplayIcon) == ".ico")
                     {
-                        System.Drawing.Icon ICP = new System.Drawing.Icon(InstallLocation + DisplayIcon);
-                        return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon ICP = new System.Drawing.Icon(InstallLocation + DisplayIcon))
+                            return ImageToByte(ICP.ToBitmap());
                     }
                 }
             }
@@ -493,7 +505,8 @@ namespace Dragon
                     DisplayName += ".exe";
                     if (File.Exists(InstallLocation + DisplayName))
                     {
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayName).ToBitmap());
+                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayName))
+                            return ImageToByte(ICP.ToBitmap());
                     }
                     return null;
                 }
@@ -537,8 +550,20 @@ namespace Dragon
                     stkpnlAddPro.Margin = new Thickness(5, 0, 0, 0);
                     InitAddProgramPool(ref stkpnlAddPro);
                     usrAddProgram.AddProgram2Stackpanel(strName, strLocation);
+                    usrAddProgram.imgChkBox.Visibility = Visibility.Hidden;
                     stkpnlAddPro.Children.Add(usrAddProgram);
                     this.stkpnlAddProgram.Children.Add(stkpnlAddPro);
+                    // A column past the last page widens the area by a page, as
+                    // ListInstalledProgram does, and lets Next reach it.
+                    int PageCnt = (this.stkpnlAddProgram.Children.Count - 1) / 4;
+                    this.stkpnlAddProgram.Width = 820 + PageCnt * 820;
+                    this.grListProgram.Width = 830 + PageCnt * 820;
+                    AllPage = PageCnt + 1;
+                    if (CurPage < AllPage)
+                    {
+                        bnNextPage.IsEnabled = true;
+                        bnNextPage.Visibility = Visibility.Visible;
+                    }
                 }
 
                 usrAddProgramList.Add(usrAddProgram);

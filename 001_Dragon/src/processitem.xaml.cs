@@ -654,12 +654,13 @@ namespace Dragon
         //获取图标
         private ImageSource GetIcon(string fileName)
         {
-            // A missing file returns null, so the row shows no program icon.
+            // A missing file returns null, so the row shows no program icon. The icon is released
+            // once its image is copied.
             if (File.Exists(fileName))
             {
-                System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(fileName);
-                return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0,
-                icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
+                using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(fileName))
+                    return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, new Int32Rect(0, 0,
+                    icon.Width, icon.Height), BitmapSizeOptions.FromEmptyOptions());
             }
             else
             {

@@ -256,11 +256,13 @@ namespace Dragon
         }
         /// <summary>
         /// Takes the shell icon associated with the file and copies it from its handle into a WPF
-        /// bitmap at the icon's own size. The file must exist, so callers pass paths that
-        /// GetFilePath or the file dialog have produced.
+        /// bitmap at the icon's own size, then releases the icon. A file that no longer exists,
+        /// such as one saved in UsrClick.dat and later deleted, gives null and the box no icon.
         /// </summary>
         public static System.Windows.Media.ImageSource GetIcon(string fileName)
         {
+            if (!File.Exists(fileName))
+                return null;
             var icon = System.Drawing.Icon.ExtractAssociatedIcon(fileName);
             System.Windows.Media.ImageSource imgsrc = System.Windows.Interop.
             Imaging.CreateBitmapSourceFromHIcon(
@@ -269,6 +271,7 @@ namespace Dragon
             new System.Windows.Int32Rect(0, 0, icon.Width, icon.Height),
 
             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            icon.Dispose();
             return imgsrc;
         }
         /// <summary>
@@ -401,7 +404,7 @@ namespace Dragon
                         // The nine characters starting 13 from the end are "Uninstall" in a name
                         // ending in Uninstall.exe. For example, C:\App\Uninstall.exe is rejected,
                         // with case ignored.
-                        if(String.Compare(strDisplayIcon.ToString().Substring(strDisplayIcon.ToString().Length-13,9), "Uninstall", true) == 0)
+                        if(strDisplayIcon.Length >= 13 && String.Compare(strDisplayIcon.ToString().Substring(strDisplayIcon.ToString().Length-13,9), "Uninstall", true) == 0)
                         {
                             return String.Empty;
                         }
@@ -415,8 +418,8 @@ namespace Dragon
                 {
                     // Also rejects paths ending in msiexec.exe, checked on the last 11 characters
                     // with case ignored.
-                    if (String.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0 ||
-                        String.Compare(DisplayIcon.Substring(DisplayIcon.Length - 11, 11), "msiexec.exe", true) == 0)
+                    if ((DisplayIcon.Length >= 13 && String.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0) ||
+                        (DisplayIcon.Length >= 11 && String.Compare(DisplayIcon.Substring(DisplayIcon.Length - 11, 11), "msiexec.exe", true) == 0))
                     {
                         return String.Empty;
                     }
@@ -499,28 +502,30 @@ namespace Dragon
                     if (System.IO.File.Exists(DisplayIconSplit[0]))
                     {
                         StringBuilder strDisplayIcon = new StringBuilder(DisplayIconSplit[0]);
-                        if (String.Compare(strDisplayIcon.ToString().Substring(strDisplayIcon.ToString().Length - 13, 9), "Uninstall", true) == 0)
+                        if (strDisplayIcon.Length >= 13 && String.Compare(strDisplayIcon.ToString().Substring(strDisplayIcon.ToString().Length - 13, 9), "Uninstall", true) == 0)
                         {
                             return null;
                         }
 
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(strDisplayIcon.ToString()).ToBitmap());
+                        using (System.Drawing.Icon DisplayByteIcon = System.Drawing.Icon.ExtractAssociatedIcon(strDisplayIcon.ToString()))
+                            return ImageToByte(DisplayByteIcon.ToBitmap());
                     }
                 }
                 if (System.IO.File.Exists(DisplayIcon))
                 {
-                    if (String.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0)
+                    if (DisplayIcon.Length >= 13 && String.Compare(DisplayIcon.Substring(DisplayIcon.Length - 13, 9), "Uninstall", true) == 0)
                     {
                         return null;
                     }
                     if (System.IO.Path.GetExtension(DisplayIcon) == ".exe")
                     {
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(DisplayIcon).ToBitmap());
+                        using (System.Drawing.Icon DisplayByteIcon = System.Drawing.Icon.ExtractAssociatedIcon(DisplayIcon))
+                            return ImageToByte(DisplayByteIcon.ToBitmap());
                     }
                     else if (System.IO.Path.GetExtension(DisplayIcon) == ".ico")
                     {
-                        System.Drawing.Icon DisplayByteIcon = new System.Drawing.Icon(DisplayIcon);
-                        return ImageToByte(DisplayByteIcon.ToBitmap());
+                        using (System.Drawing.Icon DisplayByteIcon = new System.Drawing.Icon(DisplayIcon))
+                            return ImageToByte(DisplayByteIcon.ToBitmap());
                     }
                 }
 
@@ -531,12 +536,13 @@ namespace Dragon
                 {
                     if (System.IO.Path.GetExtension(tmpInstallLocation + DisplayIcon) == ".exe")
                     {
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(tmpInstallLocation + DisplayIcon).ToBitmap());
+                        using (System.Drawing.Icon DisplayByteIcon = System.Drawing.Icon.ExtractAssociatedIcon(tmpInstallLocation + DisplayIcon))
+                            return ImageToByte(DisplayByteIcon.ToBitmap());
                     }
                     else if (System.IO.Path.GetExtension(tmpInstallLocation + DisplayIcon) == ".ico")
                     {
-                        System.Drawing.Icon DisplayByteIcon = new System.Drawing.Icon(tmpInstallLocation + DisplayIcon);
-                        return ImageToByte(DisplayByteIcon.ToBitmap());
+                        using (System.Drawing.Icon DisplayByteIcon = new System.Drawing.Icon(tmpInstallLocation + DisplayIcon))
+                            return ImageToByte(DisplayByteIcon.ToBitmap());
                     }
                 }
             }
@@ -560,7 +566,8 @@ namespace Dragon
 
                     if (System.IO.File.Exists(tmpInstallLocation + DisplayName))
                     {
-                        return ImageToByte(System.Drawing.Icon.ExtractAssociatedIcon(tmpInstallLocation + DisplayName).ToBitmap());
+                        using (System.Drawing.Icon DisplayByteIcon = System.Drawing.Icon.ExtractAssociatedIcon(tmpInstallLocation + DisplayName))
+                            return ImageToByte(DisplayByteIcon.ToBitmap());
                     }
                     return null;
                 }
@@ -570,11 +577,12 @@ namespace Dragon
         }
         /// <summary>
         /// Encodes the image as PNG into memory and returns the bytes; the initial empty array is
-        /// always replaced.
+        /// always replaced. The image is released afterwards.
         /// </summary>
         private static Byte[] ImageToByte(System.Drawing.Image img)
         {
             Byte[] byteArray = new Byte[0];
+            using (img)
             using (MemoryStream stream = new MemoryStream())
             {
                 img.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
@@ -625,15 +633,15 @@ namespace Dragon
                 UsrAddProgram usrAddProgram = new UsrAddProgram(FileName,strFileLocation);
 
                 // The last item is a row already shown in the list view, so a box placed in it
-                // appears without adding the row again.
-                Grid grid = (Grid)lvListProgram.Items.GetItemAt(lvListProgram.Items.Count - 1);
+                // appears without adding the row again. An empty list view starts a new row.
+                Grid grid = lvListProgram.Items.Count > 0 ? (Grid)lvListProgram.Items.GetItemAt(lvListProgram.Items.Count - 1) : null;
                 RtUICtrlLib.ImageCheckBox btnUsrClick = new RtUICtrlLib.ImageCheckBox();
                 InitImageCheckBox(btnUsrClick);
                 btnUsrClick.CheckBoxText = FileName;
                 btnUsrClick.ImageIconSource = GetIcon(strFileLocation);
                 btnUsrClick.ImageIconPath = strFileLocation;
 
-                if (grid.Children.Count == 3)
+                if (grid == null || grid.Children.Count == 3)
                 {
                     grid = new Grid();
                     InitAddProgramPool(ref grid);                    
@@ -664,10 +672,12 @@ namespace Dragon
             }
         }
         /// <summary>
-        /// Splits each line on every comma: the first part becomes FileName, the second
-        /// FileLocation, and any further parts are dropped. One struct is reused and copied on each
-        /// Add, so a line with no comma keeps the previous line's FileLocation. On any exception,
-        /// the lines read so far stay in the list and the error goes to the console.
+        /// A line is the file name, a comma and the location, which ends with that name; it is
+        /// split at the comma after that name, so commas in the name or folder stay. Any other
+        /// line is split on every comma: the first part becomes FileName, the second FileLocation, and
+        /// any further parts are dropped. One struct is reused and copied on each Add, so a line
+        /// with no comma keeps the previous line's FileLocation. On any exception, the lines read
+        /// so far stay in the list and the error goes to the console.
         /// </summary>
         private void ParsingUsrClickFile(List<UsrClickData> _usrClickDataList)
         {
@@ -680,7 +690,8 @@ namespace Dragon
 
                     while ((line = sr.ReadLine()) != null)
                     {
-                        string[] words = line.Split(',');
+                        string name = Path.GetFileName(line);
+                        string[] words = line.StartsWith(name + ",") ? new string[] { name, line.Substring(name.Length + 1) } : line.Split(',');
                         int Index = 0;
                         foreach (string word in words)
                         {

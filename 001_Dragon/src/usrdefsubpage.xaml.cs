@@ -110,11 +110,13 @@ namespace Dragon
             return label;
         }
         /// <summary>
-        /// Works like UsrDefPage.GetIcon: the location must be an existing file for its associated
-        /// icon to be extracted.
+        /// Works like UsrDefPage.GetIcon: the associated icon of an existing file, released once
+        /// copied, or null for a location that no longer exists.
         /// </summary>
         private ImageSource GetIcon(string fileName)
         {
+            if (!System.IO.File.Exists(fileName))
+                return null;
             System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(fileName);
             System.Windows.Media.ImageSource imgsrc = System.Windows.Interop.
            Imaging.CreateBitmapSourceFromHIcon(
@@ -123,6 +125,7 @@ namespace Dragon
            new System.Windows.Int32Rect(0, 0, icon.Width, icon.Height),
 
            System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            icon.Dispose();
             return imgsrc;
         }
 
