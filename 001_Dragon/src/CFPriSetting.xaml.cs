@@ -156,7 +156,7 @@ namespace Dragon
 
                     if (nAdpIdx != UNDEFINED)
                     {
-                        ChangeWifiImage(nAdpIdx);
+                        ChangeWifiImage(nAdpIdx, (RtRadioButton.RBSelection)i);
 
                         bool _isLink = false;
 
@@ -207,11 +207,11 @@ namespace Dragon
         }
 
         /// <summary>
-        /// The adapter index is turned back into its button position to choose which icon changes.
-        /// An index that no position maps to changes nothing, and ethernet adapters or failed
-        /// queries keep whatever image they already have.
+        /// The adapter's type is queried by its native index, and its button position chooses
+        /// which icon changes. Ethernet adapters or failed queries keep whatever image they
+        /// already have.
         /// </summary>
-        private void ChangeWifiImage(int nAdpIndex)
+        private void ChangeWifiImage(int nAdpIndex, RtRadioButton.RBSelection position)
         {
             int nType = 0;
 
@@ -219,7 +219,7 @@ namespace Dragon
             {
                 if (nType == 1)//wifi//
                 {
-                    switch (ReverseAdapter2RButton(nAdpIndex))
+                    switch (position)
                     {
                         case RtRadioButton.RBSelection.FIRST:
                             imgNic1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
