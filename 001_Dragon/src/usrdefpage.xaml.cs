@@ -674,10 +674,10 @@ namespace Dragon
         /// <summary>
         /// A line is the file name, a comma and the location, which ends with that name; it is
         /// split at the comma after that name, so commas in the name or folder stay. Any other
-        /// line is split on every comma: the first part becomes FileName, the second FileLocation, and
-        /// any further parts are dropped. One struct is reused and copied on each Add, so a line
-        /// with no comma keeps the previous line's FileLocation. On any exception, the lines read
-        /// so far stay in the list and the error goes to the console.
+        /// line is split on every comma: the first part becomes FileName, the second
+        /// FileLocation, and any further parts are dropped. One struct is reused and copied on
+        /// each Add, so a line with no comma keeps the previous line's FileLocation. On any
+        /// exception, the lines read so far stay in the list and the error goes to the console.
         /// </summary>
         private void ParsingUsrClickFile(List<UsrClickData> _usrClickDataList)
         {
