@@ -222,16 +222,16 @@ namespace Dragon
                     switch (position)
                     {
                         case RtRadioButton.RBSelection.FIRST:
-                            imgNic1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
+                            imgNic1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_Wifi_1.png", UriKind.Relative));
                             break;
                         case RtRadioButton.RBSelection.SECOND:
-                            imgNic2.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
+                            imgNic2.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_Wifi_1.png", UriKind.Relative));
                             break;
                         case RtRadioButton.RBSelection.THIRD:
-                            imgNic3.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
+                            imgNic3.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_Wifi_1.png", UriKind.Relative));
                             break;
                         case RtRadioButton.RBSelection.FOURTH:
-                            imgNic4.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_wifi_1.png", UriKind.Relative));
+                            imgNic4.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("image/SP_CF_Wifi_1.png", UriKind.Relative));
                             break;
                         default:
                             break;

@@ -24,7 +24,7 @@ namespace Dragon
 		[System.Runtime.InteropServices.DllImport("user32.dll")]
 		public static extern void mouse_event(uint dwFlags, int dx, int dy, uint dwData, int dwExtraInfo);
 
-		private const int KELOBYTE = 1024;
+		private const int KILOBYTE = 1024;
 		private const int MEGABYTE = 1048576;
 		private const int BYTE2BIT = 8;
 		RtUICtrlLib.PageTransition _PrevPageTransitionCtrl;

@@ -444,7 +444,7 @@ namespace Dragon
             currentSort = Sorting.Block;
         }
 
-        public void SortByPrioirty()
+        public void SortByPriority()
         {
             var sortedList = UIListProcessList.OrderBy(i => i.GetSortPriority());
             UIListProcessList = new ObservableCollection<ProcessItem>(sortedList);
@@ -1002,17 +1002,17 @@ namespace Dragon
                 ChangePriorityByAutoMode(_processItem);
                 CheckUsrGroupChanged(_processItem);
                 //Get value from DLL
-                ulong nPriority = 0, nBlok = 0;
-                ulong DNLd = 0;
-                ulong Upld = 0;
+                ulong nPriority = 0, nBlock = 0;
+                ulong nDownload = 0;
+                ulong nUpload = 0;
                 ulong nSendLimit = 0;
                 ulong nRecvLimit = 0;
                 // Values are read into zeroed locals after the priority logic has run, so the row
                 // shows what the native side now holds, not what was requested.
-                API_DrawListMem(_processItem.GetPsrRule(), ref DNLd, ref Upld, ref nPriority, ref nBlok, ref nSendLimit, ref nRecvLimit);
+                API_DrawListMem(_processItem.GetPsrRule(), ref nDownload, ref nUpload, ref nPriority, ref nBlock, ref nSendLimit, ref nRecvLimit);
                 _processItem.RefreshUIPriority(nPriority);
-                _processItem.RefreshUIBWLock(nBlok);
-                _processItem.RefreshUIBW(DNLd, Upld);
+                _processItem.RefreshUIBWLock(nBlock);
+                _processItem.RefreshUIBW(nDownload, nUpload);
                 _processItem.RefreshUIBWLimit(nSendLimit, nRecvLimit);
                 if (systemInfo.IsEnableCrossFire)
                 {

@@ -57,7 +57,7 @@ namespace Dragon
                 // Called after the assignment, so the list is refreshed once UsrSelModeType
                 // already holds the new mode.
                 listNetworkProcess.UserSelectModeChanged();
-                listNetworkProcess.SortByPrioirty();
+                listNetworkProcess.SortByPriority();
                 // Rebinding after the sort makes the ListView show the collection as the sort left
                 // it.
                 lvListNetworkProcess.ItemsSource = listNetworkProcess.UIListProcessList;
@@ -74,7 +74,7 @@ namespace Dragon
                 listNetworkProcess.SaveGroupProcessInfo(systemInfo.UsrSelModeType);
                 systemInfo.UsrSelModeType = ModeType.USR_SEL_GAME;
                 listNetworkProcess.UserSelectModeChanged();
-                listNetworkProcess.SortByPrioirty();
+                listNetworkProcess.SortByPriority();
                 lvListNetworkProcess.ItemsSource = listNetworkProcess.UIListProcessList;
             }
         }
@@ -87,7 +87,7 @@ namespace Dragon
                 listNetworkProcess.SaveGroupProcessInfo(systemInfo.UsrSelModeType);
                 systemInfo.UsrSelModeType = ModeType.USR_SEL_STREAM;
                 listNetworkProcess.UserSelectModeChanged();
-                listNetworkProcess.SortByPrioirty();
+                listNetworkProcess.SortByPriority();
                 lvListNetworkProcess.ItemsSource = listNetworkProcess.UIListProcessList;
             }
         }
@@ -100,7 +100,7 @@ namespace Dragon
                 listNetworkProcess.SaveGroupProcessInfo(systemInfo.UsrSelModeType);
                 systemInfo.UsrSelModeType = ModeType.USR_SEL_BROWSER;
                 listNetworkProcess.UserSelectModeChanged();
-                listNetworkProcess.SortByPrioirty();
+                listNetworkProcess.SortByPriority();
                 lvListNetworkProcess.ItemsSource = listNetworkProcess.UIListProcessList;
             }
         }
@@ -124,7 +124,7 @@ namespace Dragon
                 listNetworkProcess.SaveGroupProcessInfo(systemInfo.UsrSelModeType);
                 systemInfo.UsrSelModeType = ModeType.USR_SEL_DEFINED;
                 listNetworkProcess.UserSelectModeChanged();
-                listNetworkProcess.SortByPrioirty();
+                listNetworkProcess.SortByPriority();
                 lvListNetworkProcess.ItemsSource = listNetworkProcess.UIListProcessList;
             }
         }
@@ -148,7 +148,7 @@ namespace Dragon
 
         private void bnSortPriority_Click(object sender, RoutedEventArgs e)
         {
-            listNetworkProcess.SortByPrioirty();
+            listNetworkProcess.SortByPriority();
             lvListNetworkProcess.ItemsSource = listNetworkProcess.UIListProcessList;
         }
 

@@ -84,7 +84,7 @@ namespace Dragon
             this.Hide();
             this.WindowState = WindowState.Minimized;
 
-            // A second copy closes at once; blClose is set first, or DataWindow_Closing would
+            // A second copy closes at once; blClose is set first, or MainWindow_Closing would
             // cancel the close and just minimize.
             if (IsDragonExecute())
             {
@@ -144,7 +144,7 @@ namespace Dragon
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
             // Only message 16 carrying lParam 39612 sets blClose, so that close goes through; any
-            // other close request is turned into a minimize by DataWindow_Closing.
+            // other close request is turned into a minimize by MainWindow_Closing.
             if (msg == 16)
             {
                 if ((int)lParam == 39612)
@@ -156,7 +156,7 @@ namespace Dragon
             return IntPtr.Zero;
         }
 
-        private void DataWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Without blClose, closing only minimizes; with bnClose's isShowOnTaskBar=false,
             // OnStateChanged then hides the window to the tray.
@@ -196,7 +196,7 @@ namespace Dragon
             menuItemShow.Index = 0;
             menuItemShow.Text = "Show";
             // Show and a single click on the icon both restore the window.
-            this.menuItemShow.Click += new System.EventHandler(this.notifyIcon_DoubleClick);
+            this.menuItemShow.Click += new System.EventHandler(this.notifyIcon_Click);
 
             //' Set up how the form should be displayed.
             notifyIcon.BalloonTipText = "PriroLia is working well";
@@ -208,7 +208,7 @@ namespace Dragon
             notifyIcon.Icon = System.Drawing.Icon.FromHandle(_bitmap.GetHicon());
 
             notifyIcon.Visible = true;
-            this.notifyIcon.Click += new System.EventHandler(this.notifyIcon_DoubleClick);
+            this.notifyIcon.Click += new System.EventHandler(this.notifyIcon_Click);
 
             return true;
         }
@@ -374,7 +374,7 @@ namespace Dragon
             pageTransitionControl.ShowPage(infoPage);
         }
 
-        private void notifyIcon_DoubleClick(Object Sender, EventArgs e)
+        private void notifyIcon_Click(Object Sender, EventArgs e)
         {
             this.Show();
             this.WindowState = WindowState.Normal;

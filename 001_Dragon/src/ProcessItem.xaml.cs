@@ -278,10 +278,10 @@ namespace Dragon
         {
             // Any nonzero value from the driver counts as blocked. The setter is called only on a
             // change because every assignment calls the driver.
-            bool _isLock = Convert.ToBoolean(_nBlock);
-            if (IsBWLock != _isLock)
+            bool isLock = Convert.ToBoolean(_nBlock);
+            if (IsBWLock != isLock)
             {
-                IsBWLock = _isLock;
+                IsBWLock = isLock;
             }
         }
 
@@ -459,21 +459,21 @@ namespace Dragon
                 // the cap keeps its share of the line. Example: a 512 KB cap on an old maximum of
                 // 1,048,576 bytes is 0.5; on a new maximum of 2,097,152 bytes it becomes 1024 KB,
                 // or 1,048,576 bytes.
-                double fLimt = (psDownload.RestrictValue * 1024) / nBWMaxDN;
-                double fRate = (psUpload.RestrictValue * 1024) / nBWMaxUP;
+                double fDownloadRate = (psDownload.RestrictValue * 1024) / nBWMaxDN;
+                double fUploadRate = (psUpload.RestrictValue * 1024) / nBWMaxUP;
 
-                fLimt = NormalizeLimitRate(fLimt);
-                fRate = NormalizeLimitRate(fRate);
+                fDownloadRate = NormalizeLimitRate(fDownloadRate);
+                fUploadRate = NormalizeLimitRate(fUploadRate);
 
                 nBWMaxDN = _nBWMaxDN;
                 nBWMaxUP = _nBWMaxUP;
                 psDownload.MaxValue = nBWMaxDN / 1024;
-                psDownload.RestrictValue = psDownload.MaxValue * fLimt;
+                psDownload.RestrictValue = psDownload.MaxValue * fDownloadRate;
                 nRecvLimit = Convert.ToUInt64(psDownload.RestrictValue)*1024;
 
                 // A fraction above 0.95 was already rounded up to 1 and is sent as 0, which
                 // removes the cap. Otherwise the cap goes to the driver in bytes.
-                if (fLimt > 0.95)
+                if (fDownloadRate > 0.95)
                 {
                     API_SetRuleRecvLimit(psrRule, 0);
                 }
@@ -483,12 +483,12 @@ namespace Dragon
                 }
                 
                 psUpload.MaxValue = nBWMaxUP / 1024;
-                psUpload.RestrictValue = psUpload.MaxValue * fRate;
+                psUpload.RestrictValue = psUpload.MaxValue * fUploadRate;
                 nSendLimit = Convert.ToUInt64(psUpload.RestrictValue) * 1024;
 
                 // Same rule as the download side: above 95% send 0 for no cap, otherwise send the
                 // cap in bytes.
-                if (fRate > 0.95)
+                if (fUploadRate > 0.95)
                 {
                     API_SetRuleSendLimit(psrRule, 0);
                 }

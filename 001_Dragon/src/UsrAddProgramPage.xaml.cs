@@ -239,14 +239,14 @@ namespace Dragon
         {
             try
             {
-                const string productRegistryKeyStringUser = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
-                const string productRegistryKeyString = "SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+                const string uninstall = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+                const string wow6432Node = "SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
 
                 List<InstalledProgram> installedPrograms = new List<InstalledProgram>();
 
                 try
                 {
-                    using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(productRegistryKeyStringUser))
+                    using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(uninstall))
                     {
                         ProcessRegistries(registryKey, installedPrograms);
                     }
@@ -255,7 +255,7 @@ namespace Dragon
 
                 try
                 {
-                    using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(productRegistryKeyStringUser))
+                    using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(uninstall))
                     {
                         ProcessRegistries(registryKey, installedPrograms);
                     }
@@ -267,7 +267,7 @@ namespace Dragon
 
                 try
                 {
-                    using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(productRegistryKeyString))
+                    using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(wow6432Node))
                     {
                         ProcessRegistries(registryKey, installedPrograms);                        
                     }
@@ -291,22 +291,22 @@ namespace Dragon
                 {
                     foreach (string subkeyName in registryKey.GetSubKeyNames())
                     {
-                        InstalledProgram InstalledProgram = new InstalledProgram();
+                        InstalledProgram installedProgram = new InstalledProgram();
 
                         using (RegistryKey subkey = registryKey.OpenSubKey(subkeyName))
                         {
-                            InstalledProgram.DisplayName = subkey.GetValue("DisplayName") != null
+                            installedProgram.DisplayName = subkey.GetValue("DisplayName") != null
                                             ? subkey.GetValue("DisplayName").ToString()
                                             : string.Empty;
-                            InstalledProgram.FilePath = GetFilePath(subkey, InstalledProgram.DisplayName);
-                            InstalledProgram.icon = GetIconToBytes(subkey, InstalledProgram.DisplayName);
+                            installedProgram.FilePath = GetFilePath(subkey, installedProgram.DisplayName);
+                            installedProgram.icon = GetIconToBytes(subkey, installedProgram.DisplayName);
                                             
                         }
                         // An entry is kept only if it has a name, resolves to a file path, and its
                         // DisplayName has not been seen yet.
-                        if (InstalledProgram.DisplayName != string.Empty && InstalledProgram.FilePath != string.Empty && !ProgramExists(installedPrograms, InstalledProgram))
+                        if (installedProgram.DisplayName != string.Empty && installedProgram.FilePath != string.Empty && !ProgramExists(installedPrograms, installedProgram))
                         {
-                            installedPrograms.Add(InstalledProgram);
+                            installedPrograms.Add(installedProgram);
                         }
                     }
                 }
@@ -448,8 +448,8 @@ namespace Dragon
                         {
                             return null;
                         }                      
-                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(str.ToString()))
-                            return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(str.ToString()))
+                            return ImageToByte(icon.ToBitmap());
                     }
                 }
                 if (File.Exists(DisplayIcon))
@@ -460,13 +460,13 @@ namespace Dragon
                     }
                     if (Path.GetExtension(DisplayIcon) == ".exe")
                     {
-                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(DisplayIcon))
-                            return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(DisplayIcon))
+                            return ImageToByte(icon.ToBitmap());
                     }
                     else if (Path.GetExtension(DisplayIcon) == ".ico")
                     {
-                        using (System.Drawing.Icon ICP = new System.Drawing.Icon(DisplayIcon))
-                            return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon icon = new System.Drawing.Icon(DisplayIcon))
+                            return ImageToByte(icon.ToBitmap());
                     }
                 }
                 // Also tries DisplayIcon as a path relative to InstallLocation.
@@ -477,13 +477,13 @@ namespace Dragon
                 {
                     if (Path.GetExtension(InstallLocation + DisplayIcon) == ".exe")
                     {
-                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayIcon))
-                            return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayIcon))
+                            return ImageToByte(icon.ToBitmap());
                     }
                     else if (Path.GetExtension(InstallLocation + DisplayIcon) == ".ico")
                     {
-                        using (System.Drawing.Icon ICP = new System.Drawing.Icon(InstallLocation + DisplayIcon))
-                            return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon icon = new System.Drawing.Icon(InstallLocation + DisplayIcon))
+                            return ImageToByte(icon.ToBitmap());
                     }
                 }
             }
@@ -505,8 +505,8 @@ namespace Dragon
                     DisplayName += ".exe";
                     if (File.Exists(InstallLocation + DisplayName))
                     {
-                        using (System.Drawing.Icon ICP = System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayName))
-                            return ImageToByte(ICP.ToBitmap());
+                        using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(InstallLocation + DisplayName))
+                            return ImageToByte(icon.ToBitmap());
                     }
                     return null;
                 }
