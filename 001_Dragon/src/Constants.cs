@@ -41,9 +41,9 @@ namespace Dragon
         public const string FtpDBPath = "ftp://ftp.update.example/DragonDB/DragonDB.zip";
         /// <summary>
         /// GetTempPath already ends with a directory separator, so plain concatenation forms the
-        /// path, and Combine with a single argument returns it unchanged.
+        /// path.
         /// </summary>
-        public static readonly string DBdownloadedPath = Path.Combine(Path.GetTempPath() + "DragonDB");
-        public static readonly string DBdownloadedFile = Path.Combine(Path.GetTempPath() + "DragonDB.zip").ToString(); //Set bo file saving location for Download
+        public static readonly string DBdownloadedPath = Path.GetTempPath() + "DragonDB";
+        public static readonly string DBdownloadedFile = Path.GetTempPath() + "DragonDB.zip"; //Set the file saving location for Download
     }
 }

@@ -112,7 +112,7 @@ namespace Dragon
 			systemInfo = _systemInfo;
 
 			//页面切换效果
-			pageTransitionCtrl.TransitionType = (RtUICtrlLib.PageTransitionType)Enum.Parse(typeof(RtUICtrlLib.PageTransitionType), "SlideAndFade", true);
+			pageTransitionCtrl.TransitionType = RtUICtrlLib.PageTransitionType.SlideAndFade;
 
 			// The alarms tab is marked before its page is shown, so that a first click on that tab
 			// is ignored by its guard. The field is still null at this point, so the null check

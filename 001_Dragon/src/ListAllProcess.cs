@@ -272,7 +272,7 @@ namespace Dragon
         {
             try
             {
-                using (StreamReader sr = new StreamReader("Dragon.dat"))
+                using (StreamReader sr = new StreamReader(Constants.GameDat))
                 {
                     string line;
                     // Read lines from the file until the end of 
@@ -310,7 +310,7 @@ namespace Dragon
         {
             try
             {
-                using (StreamReader sr = new StreamReader("except.dat"))
+                using (StreamReader sr = new StreamReader(Constants.ExceptFileName))
                 {
                     string line;
                     // Read lines from the file until the end of 
@@ -335,7 +335,7 @@ namespace Dragon
         {
             try
             {
-                using (StreamReader sr = new StreamReader("Internet.dat"))
+                using (StreamReader sr = new StreamReader(Constants.BrowserDat))
                 {
                     string line;
                     // Read lines from the file until the end of 
@@ -372,7 +372,7 @@ namespace Dragon
         {
             try
             {
-                using (StreamReader sr = new StreamReader("Entertainment.dat"))
+                using (StreamReader sr = new StreamReader(Constants.StreamDat))
                 {
                     string line;
                     // Read lines from the file until the end of 

@@ -481,11 +481,11 @@ namespace Dragon
         void GetAllNetworkProcess()
         {
 
-            // The two 260-character buffers are reused for every rule in the walk.
+            // The two MAX_PATH buffers are reused for every rule in the walk.
             ulong pqRuleTable = API_GetRuleTableMemAddr();
             ulong psrRule;
-            StringBuilder ProcessName = new StringBuilder(260); // MAX_PATH is 260.
-            StringBuilder ProcessPath = new StringBuilder(260); // MAX_PATH is 260.
+            StringBuilder ProcessName = new StringBuilder(Constants.MAX_PATH);
+            StringBuilder ProcessPath = new StringBuilder(Constants.MAX_PATH);
             // Walks table rows 0 through 31. Within each row, rules that have a live connection
             // and are shown get a row in the list, and all other rules are moved to the end.
             for (uint nRow = 0; nRow < 32; nRow++)
@@ -498,7 +498,7 @@ namespace Dragon
                         API_GetProcessNameByRule(psrRule, ProcessName, ProcessPath);
                         // The result is not used; known rules are filtered out inside
                         // CreateProcessItem by IsRuleExist.
-                        if(!CreateProcessItem(psrRule, ProcessName.ToString(), ProcessPath.ToString())){ }
+                        CreateProcessItem(psrRule, ProcessName.ToString(), ProcessPath.ToString());
                     }
                     else
                     {
@@ -1072,7 +1072,6 @@ namespace Dragon
         }
         private void GetActiveWindow()
         {
-            StringBuilder Title = new StringBuilder(256);
             IntPtr Handle = GetForegroundWindow();
             UInt32 ProcessId;
             GetWindowThreadProcessId(Handle, out ProcessId);
@@ -1082,7 +1081,7 @@ namespace Dragon
                 // Process.GetProcessById throws ArgumentException when no process with that id is
                 // running, and that exception leaves this method.
                 Process process = Process.GetProcessById((int)ProcessId);
-                String CurProcess = process.ProcessName.ToString() + ".exe";
+                String CurProcess = process.ProcessName + ".exe";
                 AppDomain currentDomain = AppDomain.CurrentDomain;
                 // When this application is in front, CurrentProcess is updated but no mode change
                 // is flagged, so row priorities stay as they are. Switching back to the earlier

@@ -369,8 +369,7 @@ namespace Dragon
             int nDnBw = 0;
             API_GetAvailableBW(ref nDnBw, ref nUpBw);
 
-            // Case-insensitive parse; a name missing from PageTransitionType throws.
-            pageTransitionControl.TransitionType = (PageTransitionType)Enum.Parse(typeof(PageTransitionType), "SlideAndFade", true);
+            pageTransitionControl.TransitionType = PageTransitionType.SlideAndFade;
             pageTransitionControl.ShowPage(infoPage);
         }
 

@@ -411,12 +411,10 @@ namespace Dragon
                 // Wi-Fi takes precedence over the adapter index.
                 if (_isWifi)
                 {
-                    BrushConverter converter = new BrushConverter();
                     imgRSGroup.Source = new BitmapImage(new Uri("image/SP_CF_Wifi_1.png", UriKind.Relative));
                 }
                 else
                 {
-                    BrushConverter converter = new BrushConverter();
                     // Adapter indexes 0–3 have their own icon. Any other index falls back to the
                     // first.
                     switch (_nUIAdapterIdx)

@@ -29,7 +29,7 @@ namespace Dragon
             systemInfo = _systemInfo;
             listNetworkProcess = _listNetworkProcess;
 
-            pageTransitionCtrl.TransitionType = (RtUICtrlLib.PageTransitionType)Enum.Parse(typeof(RtUICtrlLib.PageTransitionType), "SlideAndFade", true);
+            pageTransitionCtrl.TransitionType = RtUICtrlLib.PageTransitionType.SlideAndFade;
             UserSelectTAB(UITAB.USRDEFINE);
             pageTransitionCtrl.ShowPage(new UsrDefPage(systemInfo, listNetworkProcess));
         }

@@ -59,9 +59,7 @@ namespace Dragon
         public TrafficUsagePage()
         {
             InitializeComponent();
-            // The name is parsed case-insensitively. Enum.Parse throws if it is not a
-            // PageTransitionType member.
-            pageTransitionCtrl.TransitionType = (RtUICtrlLib.PageTransitionType)System.Enum.Parse(typeof(RtUICtrlLib.PageTransitionType), "SlideAndFade", true);
+            pageTransitionCtrl.TransitionType = RtUICtrlLib.PageTransitionType.SlideAndFade;
             UserSelectTAB(UITAB.INST_TRAFFIC);
 
             BwUsagePage _page = new BwUsagePage();
@@ -76,7 +74,7 @@ namespace Dragon
             if (bnTrafficUpload.IsSelected == false)
             {
                 //选择流量Top5
-                pageTransitionCtrl.TransitionType = (RtUICtrlLib.PageTransitionType)System.Enum.Parse(typeof(RtUICtrlLib.PageTransitionType), "SlideAndFade", true);
+                pageTransitionCtrl.TransitionType = RtUICtrlLib.PageTransitionType.SlideAndFade;
                 UserSelectTAB(UITAB.SEND_TOP);
                 // A new page is built on every switch. UpTop5Page reads its data in its
                 // constructor, so each visit shows fresh figures.
@@ -90,7 +88,7 @@ namespace Dragon
             if (bnTrafficDownload.IsSelected == false)
             {
                 //选择流量Top5
-                pageTransitionCtrl.TransitionType = (RtUICtrlLib.PageTransitionType)System.Enum.Parse(typeof(RtUICtrlLib.PageTransitionType), "SlideAndFade", true);
+                pageTransitionCtrl.TransitionType = RtUICtrlLib.PageTransitionType.SlideAndFade;
                 UserSelectTAB(UITAB.RECV_TOP);
                 DnTop5Page _page = new DnTop5Page();
                 pageTransitionCtrl.ShowPage(_page);
@@ -101,7 +99,7 @@ namespace Dragon
         {
             if (bnImmediate.IsSelected == false)
             {
-                pageTransitionCtrl.TransitionType = (RtUICtrlLib.PageTransitionType)System.Enum.Parse(typeof(RtUICtrlLib.PageTransitionType), "SlideAndFade", true);
+                pageTransitionCtrl.TransitionType = RtUICtrlLib.PageTransitionType.SlideAndFade;
                 UserSelectTAB(UITAB.INST_TRAFFIC);
                 BwUsagePage _page = new BwUsagePage();
                 pageTransitionCtrl.ShowPage(_page);

@@ -156,37 +156,37 @@ namespace Dragon
             }
             // "P0" rounds to whole percents in the current culture, so the shown rates need not
             // add up to 100%.
-            txtUpFirstRate.Text = ((double)(maxProcess[0].nSize) / mBase).ToString("P0");
+            txtUpFirstRate.Text = (maxProcess[0].nSize / mBase).ToString("P0");
             txtUpSec.Text = maxProcess[1].strProcessName;
             if (maxProcess[1].strProcessName.Length > 12)
             {
                 txtUpSec.FontSize = 12;
             }
-            txtUpSecRate.Text = ((double)(maxProcess[1].nSize) / mBase).ToString("P0");
+            txtUpSecRate.Text = (maxProcess[1].nSize / mBase).ToString("P0");
             txtUpThird.Text = maxProcess[2].strProcessName;
             if (maxProcess[2].strProcessName.Length > 12)
             {
                 txtUpThird.FontSize = 12;
             }
-            txtUpThirdRate.Text = ((double)(maxProcess[2].nSize) / mBase).ToString("P0");
+            txtUpThirdRate.Text = (maxProcess[2].nSize / mBase).ToString("P0");
             txtUpFourth.Text = maxProcess[3].strProcessName;
             if (maxProcess[3].strProcessName.Length > 12)
             {
                 txtUpFourth.FontSize = 12;
             }
-            txtUpFourthRate.Text = ((double)(maxProcess[3].nSize) / mBase).ToString("P0");
+            txtUpFourthRate.Text = (maxProcess[3].nSize / mBase).ToString("P0");
             txtUpFifth.Text = maxProcess[4].strProcessName;
             if (maxProcess[4].strProcessName.Length > 12)
             {
                 txtUpFifth.FontSize = 12;
             }
-            txtUpFifthRate.Text = ((double)(maxProcess[4].nSize) / mBase).ToString("P0");
+            txtUpFifthRate.Text = (maxProcess[4].nSize / mBase).ToString("P0");
             txtUpOthers.Text = maxProcess[5].strProcessName;
             if (maxProcess[5].strProcessName.Length > 12)
             {
                 txtUpOthers.FontSize = 12;
             }
-            txtUpOthersRate.Text = ((double)(maxProcess[5].nSize) / mBase).ToString("P0");
+            txtUpOthersRate.Text = (maxProcess[5].nSize / mBase).ToString("P0");
 
             //Reset pieChart
             PieChartShadow.Opacity = 0;

@@ -44,8 +44,7 @@ namespace Dragon
         {
             InitializeComponent();
             listAllProcess = _listAllProcess;
-            List<InstalledProgram> programList = new List<InstalledProgram>();
-            programList = Collect();
+            List<InstalledProgram> programList = Collect();
             ListInstalledProgram(programList);
         }
 
@@ -60,15 +59,13 @@ namespace Dragon
             this.stkpnlAddProgram.PreviewMouseLeftButtonDown += (delegate (object Source, MouseButtonEventArgs ex)
             {
                 FrameworkElement fe = ex.OriginalSource as FrameworkElement;
-                // This instance is only used for its type in the comparison below.
-                UsrAddProgram tmpProgram = new UsrAddProgram("tmp", "tmp");
-                while (fe != null && fe.GetType() != tmpProgram.GetType())
+                while (fe != null && fe.GetType() != typeof(UsrAddProgram))
                 {
                     fe = fe.Parent as FrameworkElement;
                 }
                 if (fe != null)
                 {
-                    UsrAddProgram userAddProgramCell = (UsrAddProgram)fe as UsrAddProgram;
+                    UsrAddProgram userAddProgramCell = (UsrAddProgram)fe;
                     if (userAddProgramCell.IsSelected == true)
                     {
                         userAddProgramCell.IsSelected = false;
@@ -533,7 +530,7 @@ namespace Dragon
 
                 foreach (UIElement ele in this.stkpnlAddProgram.Children)
                 {
-                    StackPanel stkpnl = (StackPanel)ele as StackPanel;
+                    StackPanel stkpnl = (StackPanel)ele;
                     if (stkpnl.Children.Count < 7 && bFlag == false)
                     {
                         usrAddProgram.AddProgram2Stackpanel(strName, strLocation);

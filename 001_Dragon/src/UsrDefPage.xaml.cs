@@ -74,11 +74,8 @@ namespace Dragon
             systemInfo = _systemInfo;
             listNetworkProcess = _listNetworkProcess;
             listAllProcess = systemInfo.GetListAllProcess();
-            List<InstalledProgram> installedPrograms = new List<InstalledProgram>();
-
-            // Collect returns a new list, replacing the empty one above, or null if its outer try
-            // fails.
-            installedPrograms = Collect();
+            // Collect returns a new list, or null if its outer try fails.
+            List<InstalledProgram> installedPrograms = Collect();
             ListInstalledProgram(installedPrograms);
         }
         /// <summary>
@@ -324,7 +321,7 @@ namespace Dragon
 
                 return installedPrograms;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return null;
             }
@@ -349,7 +346,6 @@ namespace Dragon
                             //construct and store into a custom var (component) 
                             //populate each var into list
                             installedProgram.DisplayName = subkey.GetValue("DisplayName") != null ? subkey.GetValue("DisplayName").ToString() : String.Empty;
-                            string DisplayIcon = subkey.GetValue("DisplayIcon") != null ? subkey.GetValue("DisplayIcon").ToString() : String.Empty;
                             installedProgram.FilePath = GetFilePath(subkey, installedProgram.DisplayName);
                             installedProgram.icon = GetIconToBytes(subkey, installedProgram.DisplayName);                            
                         }
@@ -629,8 +625,6 @@ namespace Dragon
             {
                 String FileName = System.IO.Path.GetFileName(dlg.FileName);
                 String strFileLocation = dlg.FileName;
-
-                UsrAddProgram usrAddProgram = new UsrAddProgram(FileName,strFileLocation);
 
                 // The last item is a row already shown in the list view, so a box placed in it
                 // appears without adding the row again. An empty list view starts a new row.

@@ -68,7 +68,6 @@ namespace Dragon
             stkpnl.Background = System.Windows.Media.Brushes.Transparent;
             stkpnl.Orientation = Orientation.Vertical;
             stkpnl.HorizontalAlignment = HorizontalAlignment.Left;
-            stkpnl.HorizontalAlignment = HorizontalAlignment.Left;
         }
         /// <summary>
         /// Each label holds a horizontal panel with a 50×40 icon and a name that wraps within 200
