@@ -39,10 +39,10 @@ namespace RtUICtrlLib
             InitializeComponent();
             // Every point's Y was computed from the old height, so a resize clears all plotted
             // points. Series names and legend entries are kept.
-            this.SizeChanged += UserControl1_SizeChanged;
+            this.SizeChanged += LineChart_SizeChanged;
         }
 
-        private void UserControl1_SizeChanged(object sender, SizeChangedEventArgs e)
+        private void LineChart_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             this.ClearChart();
         }
@@ -129,7 +129,7 @@ namespace RtUICtrlLib
                 this.CenterBorder.BorderThickness = value;
                 // The negative right margin equal to the right thickness pushes the centre border
                 // into the right column, so the two borders share one edge.
-                this.CenterBorder.Margin = new Thickness(0, 0, 0 - value.Right, 0);
+                this.CenterBorder.Margin = new Thickness(0, 0, -value.Right, 0);
                 this.RightBorder.BorderThickness = value;
             }
         }
@@ -149,7 +149,7 @@ namespace RtUICtrlLib
             }
         }
 
-        public double BackgroudOpacity
+        public double BackgroundOpacity
         {
             get
             {
@@ -170,19 +170,13 @@ namespace RtUICtrlLib
         /// </summary>
         public void SetBackgroundOpacity(double opacity)
         {
-            var ChartbackGround = myCanvas.Background;
-            ChartbackGround.Opacity = opacity;
-            myCanvas.Background = ChartbackGround;
+            myCanvas.Background.Opacity = opacity;
         }
         //为折线图的名字和Label;
 
         //添加名字
         public bool addNewLine(String name,double thickness, Brush brush,int ShowLineLength=20)
         {
-            double heightClient = myCanvas.ActualHeight;
-            double borderBottom = this.CenterBorder.BorderThickness.Bottom;
-            double borderTop = this.CenterBorder.BorderThickness.Top;
-
             ChartLine TempLine = new ChartLine();
             TempLine.LineColor = brush;
             TempLine.Thickness = thickness;
@@ -197,11 +191,11 @@ namespace RtUICtrlLib
             line.StrokeThickness = thickness;
             line.HorizontalAlignment = HorizontalAlignment.Center;
 
-            TextBlock infoLable = new TextBlock();
-            infoLable.Text = name;
-            infoLable.FontSize = this._chartFontSize;
-            infoLable.Foreground = this._chartTextColor;
-            infoLable.Background = myLineList.Background;
+            TextBlock infoLabel = new TextBlock();
+            infoLabel.Text = name;
+            infoLabel.FontSize = this._chartFontSize;
+            infoLabel.Foreground = this._chartTextColor;
+            infoLabel.Background = myLineList.Background;
 
             StackPanel SP = new StackPanel();
             SP.HorizontalAlignment = HorizontalAlignment.Center;
@@ -209,7 +203,7 @@ namespace RtUICtrlLib
             SP.Margin = new Thickness(0, 10, 0, 0);
 
             SP.Children.Add(line);
-            SP.Children.Add(infoLable);
+            SP.Children.Add(infoLabel);
 
             myLineList.Children.Add(SP);
 
@@ -271,7 +265,7 @@ namespace RtUICtrlLib
             NewLine.X2 = 0;
             // The first point has no previous point, so a zero-length segment at X = 0 anchors the
             // series.
-            NewLine.Y2 = myCanvas.ActualHeight - 0 * ValueHeightPixelRate - CenterBorder.BorderThickness.Bottom;
+            NewLine.Y2 = myCanvas.ActualHeight - CenterBorder.BorderThickness.Bottom;
 
             if (_lines[_name].Count == 0)
             {

@@ -196,7 +196,7 @@ namespace RtUICtrlLib
                 }
                 // Pixels per value unit across the track the handle can travel, less one pixel.
                 // With width 300, handle 20, range 0..100: step = 279/100 = 2.79.
-                double step = (myProgress.RenderSize.Width - myThumb.ActualWidth - 1) / (distance);
+                double step = (myProgress.RenderSize.Width - myThumb.ActualWidth - 1) / distance;
                 double x = 0;
 
                 if (value >= MaxValue)
@@ -219,8 +219,7 @@ namespace RtUICtrlLib
                     x = (value - MinValue) * step + 1;
                     restrictValue = value;
                 }
-                Thickness pt = new Thickness(x, 0, 0, 0);
-                myThumb.Margin = pt;
+                myThumb.Margin = new Thickness(x, 0, 0, 0);
             }
             get { return restrictValue; }
         }
